@@ -178,6 +178,7 @@ namespace UnityEngine
             localPosition = local;
         }
 
+        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
         public void Rotate(float xAngle, float yAngle, float zAngle) => eulerAngles += new Vector3(xAngle, yAngle, zAngle);
