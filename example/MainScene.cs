@@ -11,6 +11,14 @@ public static class MainScene
     // Destroys whatever scene is running and builds Main afresh.
     public static void Open() => SceneManager.Open("Main", Build);
 
+    public static void Run(int frames)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            Engine.RunFrame(FrameTime);
+        }
+    }
+
     static void Build()
     {
         new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
@@ -71,8 +79,9 @@ public static class MainScene
         ChessController archerChess = archer.GetComponent<ChessController>();
         archerChess.isTower = true;
         archerChess.damage = 1;
-        archer.AddComponent<ArcherController>().beam = Child(archer, "Beam");
-        archer.GetComponent<ArcherController>().beam.AddComponent<LineRenderer>();
+        GameObject beam = Child(archer, "Beam");
+        beam.AddComponent<LineRenderer>();
+        archer.AddComponent<ArcherController>().beam = beam;
         HPBar(archer);
         return new[] { chessBase, saber, archer };
     }

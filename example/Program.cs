@@ -12,7 +12,7 @@ public static class Program
     public static void Main()
     {
         MainScene.Open();
-        Run(1);
+        MainScene.Run(1);
         Console.WriteLine(Screen());
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -26,24 +26,16 @@ public static class Program
             {
                 bool wait = words[0] == "wait";
                 Input.Hold(words[0], !wait);
-                Run(Mathf.RoundToInt(seconds / MainScene.FrameTime));
+                MainScene.Run(Mathf.RoundToInt(seconds / MainScene.FrameTime));
                 Input.Hold(words[0], false);
             }
             else
             {
                 // The frame the key is down, then the frame it comes up.
                 Input.Press(words[0]);
-                Run(2);
+                MainScene.Run(2);
             }
             Console.WriteLine(Screen());
-        }
-    }
-
-    static void Run(int frames)
-    {
-        for (int i = 0; i < frames; i++)
-        {
-            Engine.RunFrame(MainScene.FrameTime);
         }
     }
 

@@ -22,13 +22,7 @@ public class GameTests
         GameController.instance.enemySpawnInterval = 1000;
     }
 
-    static void Run(int frames)
-    {
-        for (int i = 0; i < frames; i++)
-        {
-            Engine.RunFrame(MainScene.FrameTime);
-        }
-    }
+    static void Run(int frames) => MainScene.Run(frames);
 
     static void Tick(int ticks = 1) => Run(ticks * TickFrames);
 
