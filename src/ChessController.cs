@@ -137,7 +137,7 @@ public class ChessController : MonoBehaviour
         if (isTower) { return; }
         int[,] verboseMap = MapController.instance.VerboseMap();
         GameObject[,] objectMap = MapController.instance.ObjectMap();
-        int[,] terrianMap = MapController.instance.TerrianMap();
+        int[,] terrainMap = MapController.instance.TerrainMap();
         // With no target, cold units step right and warm units step left, only into a cell whose
         // map value is 0.
         if (target == null)
@@ -149,7 +149,7 @@ public class ChessController : MonoBehaviour
                     StartCoroutine(MoveToward(new Vector2(1, 0)));
                     // The grid is updated at once while the sprite glides over later frames, so
                     // other units see this cell as taken immediately.
-                    verboseMap[posX, posY] = terrianMap[posX, posY];
+                    verboseMap[posX, posY] = terrainMap[posX, posY];
                     verboseMap[posX + 1, posY] = chessCode;
                     objectMap[posX, posY] = null;
                     objectMap[posX + 1, posY] = this.gameObject;
@@ -161,7 +161,7 @@ public class ChessController : MonoBehaviour
                 if (posX - 1 >= 0 && verboseMap[posX - 1, posY] == 0)
                 {
                     StartCoroutine(MoveToward(new Vector2(-1, 0)));
-                    verboseMap[posX, posY] = terrianMap[posX, posY];
+                    verboseMap[posX, posY] = terrainMap[posX, posY];
                     verboseMap[posX - 1, posY] = chessCode;
                     objectMap[posX, posY] = null;
                     objectMap[posX - 1, posY] = this.gameObject;
@@ -220,7 +220,7 @@ public class ChessController : MonoBehaviour
             if (decision == 0)
             {
                 StartCoroutine(MoveToward(new Vector2(Mathf.Sign(xDiff), 0)));
-                verboseMap[posX, posY] = terrianMap[posX, posY];
+                verboseMap[posX, posY] = terrainMap[posX, posY];
                 verboseMap[posX + (int)Mathf.Sign(xDiff), posY] = chessCode;
                 objectMap[posX, posY] = null;
                 objectMap[posX + (int)Mathf.Sign(xDiff), posY] = this.gameObject;
@@ -230,7 +230,7 @@ public class ChessController : MonoBehaviour
             if (decision == 1)
             {
                 StartCoroutine(MoveToward(new Vector2(0, Mathf.Sign(yDiff))));
-                verboseMap[posX, posY] = terrianMap[posX, posY];
+                verboseMap[posX, posY] = terrainMap[posX, posY];
                 verboseMap[posX, posY + (int)Mathf.Sign(yDiff)] = chessCode;
                 objectMap[posX, posY] = null;
                 objectMap[posX, posY + (int)Mathf.Sign(yDiff)] = this.gameObject;
@@ -303,7 +303,7 @@ public class ChessController : MonoBehaviour
         // % 100.
         SpawnController.instance.RemoveChess(isCold, this.gameObject);
         MapController.instance.ObjectMap()[posX, posY] = null;
-        MapController.instance.VerboseMap()[posX, posY] = MapController.instance.TerrianMap()[posX, posY];
+        MapController.instance.VerboseMap()[posX, posY] = MapController.instance.TerrainMap()[posX, posY];
         ResourceController.instance.KillForResource(!isCold, chessCode % 100);
     }
 

@@ -20,7 +20,7 @@ public class MapController : MonoBehaviour
     /// Arrays are fixed at 16 by 9; col and row must not go above these or indexing fails.
     /// </summary>
     int[,] verboseMap = new int[16, 9];
-    int[,] terrianMap = new int[16, 9];
+    int[,] terrainMap = new int[16, 9];
     GameObject[,] objectMap = new GameObject[16, 9];
 
     private void Awake()
@@ -104,7 +104,7 @@ public class MapController : MonoBehaviour
         {
             for (int y = 0; y < row; y++)
             {
-                terrianMap[x, y] = map[x, y];
+                terrainMap[x, y] = map[x, y];
                 // verboseMap starts as a copy of the terrain; units overwrite their cell with
                 // their code and restore the terrain value when they leave.
                 verboseMap[x, y] = map[x, y];
@@ -116,9 +116,9 @@ public class MapController : MonoBehaviour
     /// <summary>
     /// These return the live arrays, so callers write into the map directly.
     /// </summary>
-    public int[,] TerrianMap()
+    public int[,] TerrainMap()
     {
-        return terrianMap;
+        return terrainMap;
     }
 
     public int[,] VerboseMap()
