@@ -201,7 +201,7 @@ public class ChessController : MonoBehaviour
             {
                 // When both axes are open, pick one at random so units do not all queue on one
                 // axis.
-                decision = Mathf.FloorToInt(Random.Range(0, 2));
+                decision = Random.Range(0, 2);
             }
             else
             {

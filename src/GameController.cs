@@ -71,7 +71,7 @@ public class GameController : MonoBehaviour
             {
                 if (SpawnController.instance.SpawnChess(
                     false,
-                    Mathf.FloorToInt(Random.Range(1, 3)),
+                    Random.Range(1, 3),
                     new Vector3(Random.Range(8, 15), Random.Range(0, 8), 0))
                     == true)
                 {
